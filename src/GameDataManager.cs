@@ -338,8 +338,9 @@ public class GameDataManager : MonoBehaviour
         PlayerPrefs.Save();
         Debug.Log("全セーブデータを削除しました。");
 
-        // Reloading the scene resets the UI, but this singleton survives and keeps its in-memory
-        // values.
+        // This singleton survives the reload, so its in-memory values are reset from the initial
+        // data first; the reloaded scene then reads them.
+        LoadData();
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
