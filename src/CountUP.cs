@@ -124,7 +124,7 @@ public class CountUP : MonoBehaviour
             // もしタイマーが指定した間隔を超えたら
             while (timer >= autoClickInterval)
             {
-                count += autoClickPower * scoreMultiplier; // 自動カウントを増やす
+                count = (int)System.Math.Min(count + (long)autoClickPower * scoreMultiplier, int.MaxValue); // 自動カウントを増やす
                 UpdateCountText(); // テキストを更新
 
                 // ブロック用のパネルがアクティブかどうかを確認し、フラグを立てる
@@ -175,7 +175,7 @@ public class CountUP : MonoBehaviour
 
         // クリックされた時の処理
         // count = count + clickPower; と同じ意味
-        count += (int)damage * scoreMultiplier; // クリックで獲得したいいね数に、必ずスコア倍率をかける
+        count = (int)System.Math.Min(count + (int)damage * (long)scoreMultiplier, int.MaxValue); // クリックで獲得したいいね数に、必ずスコア倍率をかける
         UpdateCountText(); // テキストを更新
 
         // クリックしたマウスの位置にフローティングナンバーを生成
@@ -431,7 +431,7 @@ public class CountUP : MonoBehaviour
             // 2400, so 3000 is paid. The bonus ignores the fever multiplier.
             bonusAmount = Mathf.Max((int)(autoClickPower * autoClickRate * 60f), 3000);
         }
-        count += bonusAmount;
+        count = (int)System.Math.Min((long)count + bonusAmount, int.MaxValue);
         // 表示を更新し、フローティングナンバーを表示
         UpdateCountText();
         Vector3 spawnPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
@@ -451,9 +451,11 @@ public class CountUP : MonoBehaviour
         // オートクリックの回数を分に戻して、合計の回数を計算
         // 1分＝60秒なので、(1/間隔) * 60でクリックする回数を計算
         int autoClickCount = (int)((1f / autoClickInterval) * minutes * 60);
-        int timeSkipBonus = autoClickPower * autoClickCount;
+        // Summed in long and capped, so a late-game score stops at int.MaxValue instead of wrapping
+        // negative.
+        int timeSkipBonus = (int)System.Math.Min((long)autoClickPower * autoClickCount, int.MaxValue);
 
-        count += timeSkipBonus;
+        count = (int)System.Math.Min((long)count + timeSkipBonus, int.MaxValue);
         UpdateCountText();
         // 獲得したいいね数をキャラクターの位置に表示
         Vector3 spawnPosition = uiCamera != null ? uiCamera.WorldToScreenPoint(characterImage.transform.position) : characterImage.transform.position;

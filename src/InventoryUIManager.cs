@@ -55,10 +55,9 @@ public class InventoryUIManager : MonoBehaviour
         {
             CreateIcon(autoClickSpeedUpSprite, GameDataManager.Instance.autoClickSpeedUpCount);
         }
-        // This entry shows criticalRate itself, not criticalRateUpCount, as its number.
-        if (GameDataManager.Instance.criticalRate > 0)
+        if (GameDataManager.Instance.criticalRateUpCount > 0)
         {
-            CreateIcon(criticalRateUpSprite, GameDataManager.Instance.criticalRate);
+            CreateIcon(criticalRateUpSprite, GameDataManager.Instance.criticalRateUpCount);
         }
         if (GameDataManager.Instance.bigClickPowerUpCount > 0)
         {

@@ -14,6 +14,7 @@ public class ManualSaver : MonoBehaviour
     // ★★★ 効果音再生のための変数 ★★★
     private AudioSource audioSource;
     public AudioClip saveSound; // セーブ成功時の音
+    private Coroutine notificationCoroutine;
 
     void Start()
     {
@@ -44,13 +45,14 @@ public class ManualSaver : MonoBehaviour
             // the last stored one.
             dataManager.ManualSave();
 
-            StartCoroutine(ShowNotification());
+            if (notificationCoroutine != null) StopCoroutine(notificationCoroutine);
+            notificationCoroutine = StartCoroutine(ShowNotification());
         }
     }
 
     /// <summary>
-    /// Pressing save again within 1.5 seconds starts a second coroutine, and the first one's hide
-    /// can cut the second popup short.
+    /// Pressing save again within 1.5 seconds stops the earlier coroutine, so each popup stays up for
+    /// the full 1.5 seconds.
     /// </summary>
     private IEnumerator ShowNotification()
     {

@@ -30,8 +30,8 @@ public class RainbowText : MonoBehaviour
         {
             int vertexIndex = textMeshPro.textInfo.characterInfo[i].vertexIndex;
             // Only the first vertex's x picks the hue; with magnitude 1 a hue step of 1 spans one
-            // unit. The % keeps the value in 0..1 while Time.time is positive.
-            Color rainbowColor = Color.HSVToRGB((Time.time * speed + vertices[vertexIndex].x * magnitude) % 1f, 1f, 1f);
+            // unit. Mathf.Repeat keeps the value in 0..1, also for negative x.
+            Color rainbowColor = Color.HSVToRGB(Mathf.Repeat(Time.time * speed + vertices[vertexIndex].x * magnitude, 1f), 1f, 1f);
 
             // Each visible character owns four vertices; all four get one colour so the glyph is
             // solid.

@@ -29,6 +29,7 @@ public class ShopItemButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     private bool isHolding = false;
     private float holdTimer = 0f;
+    private bool hasBoughtByHold = false;
 
     private int currentPrice;
     private CountUP countManager;
@@ -107,6 +108,7 @@ public class ShopItemButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             if (holdTimer <= 0f)
             {
                 BuyItem();
+                hasBoughtByHold = true;
                 holdTimer = purchaseInterval;
             }
         }
@@ -118,11 +120,14 @@ public class ShopItemButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         // The press itself doesn't buy here; single purchases are expected through the Button's
         // onClick.
         holdTimer = initialHoldDelay;
+        hasBoughtByHold = false;
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
         isHolding = false;
+        // After a hold has bought, the release's click is dropped so it buys no extra item.
+        if (hasBoughtByHold) eventData.eligibleForClick = false;
     }
 
     public void BuyItem()

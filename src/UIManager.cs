@@ -28,6 +28,7 @@ public class UIManager : MonoBehaviour
 
     private AudioSource audioSource;
     private UnityAction yesAction;
+    private Coroutine panelAnimation;
 
     void Awake()
     {
@@ -151,7 +152,9 @@ public class UIManager : MonoBehaviour
         {
             // The panel grows from 90% to full size over 0.1 seconds; AnimatePanelScale also
             // activates it.
-            StartCoroutine(AnimatePanelScale(panelToOpen, Vector3.one * 0.9f, Vector3.one, 0.1f));
+            // A close animation still running is stopped first, so it cannot hide the reopened panel.
+            if (panelAnimation != null) StopCoroutine(panelAnimation);
+            panelAnimation = StartCoroutine(AnimatePanelScale(panelToOpen, Vector3.one * 0.9f, Vector3.one, 0.1f));
 
             PageSwitcher switcher = panelToOpen.GetComponent<PageSwitcher>();
             if (switcher != null)
@@ -387,7 +390,7 @@ public class UIManager : MonoBehaviour
 
         if (activePanel != null)
         {
-            StartCoroutine(AnimatePanelScale(activePanel, Vector3.one, Vector3.zero, 0.2f));
+            panelAnimation = StartCoroutine(AnimatePanelScale(activePanel, Vector3.one, Vector3.zero, 0.2f));
         }
     }
 

@@ -86,8 +86,8 @@ public class JobTests : GameTest
         Assert.Equal(1, GameDataManager.Instance.superUpgradeCount);
 
         Do("hold BuyClickPowerUp 1");
-        Assert.Equal(8, GameDataManager.Instance.clickPowerUpCount);
-        Assert.Equal("❤ 560", Score);
+        Assert.Equal(7, GameDataManager.Instance.clickPowerUpCount);
+        Assert.Equal("❤ 650", Score);
     }
 
     [Fact]
@@ -97,6 +97,12 @@ public class JobTests : GameTest
         Do("click ShopButton", "click NextPageButton", "click BuyTimeSkip");
         Assert.Equal("❤ 700", Score);
         Assert.Equal("❤️1.0k", TextOf("TimeSkipPrice"));
+
+        StartWith(("CurrentScore", 2000000000), ("AutoClickPower", 10000000));
+        Do("click TrialEndBackButton", "click ShopButton", "click NextPageButton", "click BuyTimeSkip");
+        Assert.Equal("❤ 2,147,483,647", Score);
+        Do("click CloseShopButton", "click Character");
+        Assert.Equal("❤ 2,147,483,647", Score);
     }
 
     [Fact]
@@ -118,10 +124,12 @@ public class JobTests : GameTest
     [Fact]
     public void TheInventoryShowsAnIconAndCountForEachItemOwned()
     {
-        StartWith(("CurrentScore", 1000));
+        StartWith(("CurrentScore", 1000), ("CriticalRate", 5));
         Do("click ShopButton", "click BuyClickPowerUp", "click BuyClickPowerUp", "click BuyAutoClickPowerUp");
         var icons = Find("InventoryPanel").transform;
         Assert.Equal(2, icons.childCount);
+        Do("click BuyCriticalRateUp");
+        Assert.Equal("x1", icons.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal("ClickPowerUpIcon", icons.GetChild(0).GetComponent<Image>().sprite.name);
         Assert.Equal("x2", icons.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal("x1", icons.GetChild(1).GetComponentInChildren<TextMeshProUGUI>().text);
@@ -201,6 +209,12 @@ public class JobTests : GameTest
         }
         Do("click Character");
         Assert.Equal("❤ 10", Score);
+
+        Do("click ShopButton");
+        Object.FindAnyObjectByType<UIManager>().CloseActivePanel();
+        Do("click ShopButton", "wait 0.3");
+        Assert.True(Shown("ShopPanel") && Shown("BlockerPanel"));
+        Assert.Equal(Vector3.one, Find("ShopPanel").transform.localScale);
     }
 
     [Fact]

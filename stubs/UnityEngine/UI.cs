@@ -50,6 +50,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 delta { get; set; }
+        public bool eligibleForClick { get; set; } = true;
         internal PointerEventData() { }
     }
 
