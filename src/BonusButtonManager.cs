@@ -70,10 +70,10 @@ public class BonusButtonManager : MonoBehaviour
                 float panelHeight = mainUIPanel.rect.height;
                 float marginFromLeft = 150f;
                 float marginFromBottom = 180f;
-                // Not random despite the name: the button always sits 150 left and 180 up from the
-                // panel's bottom-left corner, assuming a centred pivot.
-                Vector3 randomPosition = new Vector3(-panelWidth / 2f + marginFromLeft, -panelHeight / 2f + marginFromBottom, 0);
-                buttonGO.transform.localPosition = randomPosition;
+                // The button always sits 150 left and 180 up from the panel's bottom-left corner,
+                // assuming a centred pivot.
+                Vector3 spawnPosition = new Vector3(-panelWidth / 2f + marginFromLeft, -panelHeight / 2f + marginFromBottom, 0);
+                buttonGO.transform.localPosition = spawnPosition;
                 buttonGO.transform.localScale = Vector3.one;
 
                 if (buttonGO.GetComponent<PopupButtonAnimator>() != null)

@@ -83,11 +83,11 @@ public class FeverButtonManager : MonoBehaviour
                 float marginFromBottom = 180f;
 
                 // 左下隅を基準に、ボタンのローカル座標を計算する
-                Vector3 randomPosition = new Vector3(-panelWidth / 2f + marginFromLeft, -panelHeight / 2f + marginFromBottom, 0);
+                Vector3 spawnPosition = new Vector3(-panelWidth / 2f + marginFromLeft, -panelHeight / 2f + marginFromBottom, 0);
 
                 // 計算した座標をボタンに設定し、親のRectTransformに対して正しく配置
                 // スケールは1にしておく
-                buttonGO.transform.localPosition = randomPosition;
+                buttonGO.transform.localPosition = spawnPosition;
                 buttonGO.transform.localScale = Vector3.one;
 
                 PopupButtonAnimator animator = buttonGO.GetComponent<PopupButtonAnimator>();
