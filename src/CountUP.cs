@@ -491,12 +491,12 @@ public class CountUP : MonoBehaviour
 
         // Steps one second at a time, so a fractional duration such as 10.2 still runs 11 ticks,
         // the last showing 1.
-        for (float timer = duration; timer > 0; timer--)
+        for (float timeLeft = duration; timeLeft > 0; timeLeft--)
         {
             if (feverCountdownText != null)
             {
                 // Mathf.Ceil を使って、10.2秒を "11" のように整数に繰り上げて表示する
-                feverCountdownText.text = "FEVER: " + Mathf.Ceil(timer).ToString();
+                feverCountdownText.text = "FEVER: " + Mathf.Ceil(timeLeft).ToString();
             }
             yield return new WaitForSeconds(1f);
         }
