@@ -64,7 +64,7 @@ public class GambleButtonManager : MonoBehaviour
                 }
             }
 
-            if (isAnotherPopupOpen == false)
+            if (!isAnotherPopupOpen)
             {
                 GameObject newButtonGO = Instantiate(gambleButtonPrefab, mainUIPanel);
 

@@ -374,8 +374,7 @@ public class GameDataManager : MonoBehaviour
         }
 
         // Random.Range with ints excludes the upper bound, so this yields 0 or 1 with equal odds.
-        int gambleResult = Random.Range(0, 2);
-        if (gambleResult == 0)
+        if (Random.Range(0, 2) == 0)
         {
             // Integer division rounds down: 15 becomes 7.
             currentScore /= 2;

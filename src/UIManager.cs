@@ -284,7 +284,7 @@ public class UIManager : MonoBehaviour
             Debug.LogWarning("StartFever aborted: Already in fever or duration <= 0");
             return;
         }
-        this.StartCoroutine(FeverRoutine(multiplier, duration));
+        StartCoroutine(FeverRoutine(multiplier, duration));
     }
 
     private IEnumerator FeverRoutine(int multiplier, float duration)
